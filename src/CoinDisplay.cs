@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Uurnog
+{
+	/// <summary>
+	/// A view of the HUD.
+	/// </summary>
+	public class CoinDisplay : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Uurnog
+{
+	/// <summary>
+	/// A level-editing tool, held by ModalUtilityManager.
+	/// </summary>
+	public class TilemapSelector : MonoBehaviour
+	{
+	}
+}
