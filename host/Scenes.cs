@@ -8,7 +8,7 @@ namespace Host
 	/// <summary>
 	/// Builds the scenes as a Unity scene file would: objects, components and inspector values.
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public static Action Get(string scene)
 		{
