@@ -69,6 +69,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.BeginFrame();
+			AudioSettings.Update();
 			foreach (Behaviour b in SceneBehaviours())
 			{
 				if (!b.started && b.isActiveAndEnabled && !b.destroyed)
