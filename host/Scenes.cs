@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Uurnog;
@@ -44,17 +46,69 @@ namespace Host
 			feed.feedText = Add<Text>("FeedText", canvas);
 			feed.fpsInfo = Add<Text>("FpsInfo", canvas);
 			feed.typeColors = new Color32[] { Color.red, new Color(1, 0, 1), Color.yellow, Color.white, Color.red };
+
+			Add<SettingsManager>("SettingsManager", managers);
+			LocalizationManager localization = Add<LocalizationManager>("LocalizationManager", managers);
+			localization.spreadsheet = new TextAsset { name = "Localization", text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Localization.tsv")) };
+			localization.fonts = new List<Font> { new Font { name = "Plain Sans" }, new Font { name = "Plain Serif" } };
 			return managers;
 		}
 
+		/// <summary>
+		/// The launcher screen: the settings' dropdowns, the language list and the Launch button.
+		/// </summary>
 		static void Launcher()
 		{
-			Core();
+			Transform managers = Core();
+			LaunchManager launch = Add<LaunchManager>("LaunchManager", managers);
+			Transform screen = Add<Transform>("Launcher Screen");
+			launch.resolution = Dropdown("Resolution", screen, launch);
+			launch.displayMode = Dropdown("Display Mode", screen, launch, "Launcher/Fullscreen", "Launcher/Borderless", "Launcher/Windowed");
+			launch.antialiasing = Dropdown("Anti-aliasing", screen, launch, "Launcher/Off", "Launcher/2x", "Launcher/4x", "Launcher/8x");
+			launch.bloom = Dropdown("Bloom", screen, launch, "Launcher/Off", "Launcher/Low", "Launcher/High");
+			launch.vsync = Dropdown("VSync", screen, launch, "Launcher/Off", "Launcher/On");
+			launch.controllerVibration = Dropdown("Vibration", screen, launch, "Launcher/Off", "Launcher/On");
+
+			launch.language = Dropdown("Language", screen, launch, null);
+			for (int i = 0; i < 2; ++i)
+			{
+				Text item = Add<Text>("Language Item " + i, launch.language.transform.GetChild(1));
+				item.text = i.ToString();
+				item.fontSize = 20;
+				Add<Text>("Language Item " + i + " Name", item).gameObject.AddComponent<LocalizedLanguageOption>().master = item;
+			}
+
+			Add<Button>("Launch", screen).onClick.AddListener(launch.OnLaunch);
+		}
+
+		/// <summary>
+		/// A dropdown with its caption and its hidden item template. With keys, the options are
+		/// those localized texts; with none, only their font is localized.
+		/// </summary>
+		static Dropdown Dropdown(string name, Transform parent, LaunchManager launch, params string[] keys)
+		{
+			Dropdown dropdown = Add<Dropdown>(name, parent);
+			dropdown.captionText = Add<Text>(name + " Label", dropdown);
+			dropdown.captionText.fontSize = 20;
+			Text item = Add<Text>(name + " Item Label", Add<Transform>(name + " Template", dropdown));
+			item.transform.parent.gameObject.SetActive(false);
+			if (keys != null)
+			{
+				LocalizedDropdown localized = dropdown.gameObject.AddComponent<LocalizedDropdown>();
+				localized.label = dropdown.captionText;
+				localized.templateLabel = item;
+				localized.options = keys;
+				localized.applyFontOnly = keys.Length == 0;
+			}
+			dropdown.onValueChanged.AddListener(value => launch.OnChangeSetting());
+			return dropdown;
 		}
 
 		static void World()
 		{
 			Transform managers = Core();
+			Sound(managers);
+			PauseMenu(managers);
 			Add<DebugManager>("DebugManager", managers);
 			Add<LayerManager>("LayerManager", managers);
 			Add<ModeManager>("ModeManager", managers);

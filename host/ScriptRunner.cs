@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Uurnog;
 
 namespace Host
 {
@@ -49,14 +51,30 @@ namespace Host
 				case "wait":
 					Frames(int.Parse(words[1]));
 					break;
+				case "open":
+					UnityEngine.Object.FindObjectOfType<PlayMenuRoot>(true).ChangeMode((PlayMenuRoot.MenuMode)Enum.Parse(typeof(PlayMenuRoot.MenuMode), words[1]));
+					Frames(1);
+					break;
 				case "joysticks":
 					Input.SetJoystickCount(int.Parse(words[1]));
+					break;
+				case "select":
+					Named<Dropdown>(string.Join(" ", words.Skip(1).Take(words.Length - 2))).value = int.Parse(words[words.Length - 1]);
+					Frames(1);
+					break;
+				case "click":
+					Named<Button>(string.Join(" ", words.Skip(1))).onClick.Invoke();
+					Frames(1);
 					break;
 				case "show":
 					Show(string.Join(" ", words.Skip(1)));
 					break;
 				default:
-					Frames(1, words);
+					string unknown = words.FirstOrDefault(w => !Enum.TryParse(w, out KeyCode key));
+					if (unknown != null)
+						output.WriteLine("Unknown command or key: " + unknown);
+					else
+						Frames(1, words);
 					break;
 			}
 		}
@@ -75,6 +93,11 @@ namespace Host
 				}
 			}
 			Input.SetKeys(new KeyCode[0]);
+		}
+
+		static T Named<T>(string name) where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
 		}
 
 		void Show(string name)

@@ -37,6 +37,10 @@ namespace Uurnog
         {
 			
 		}
+		void Start()
+		{
+			Initialize();
+		}
 		/// <summary>
 		/// Called explicitly rather than from OnAwake. initialized stays false until the end, so
 		/// change events raised while filling the dropdowns are ignored.

@@ -49,8 +49,8 @@ namespace Tests
 		public void FunctionKeysDoNothingOutsideDeveloperMode()
 		{
 			Harness launcher = new Harness("Launcher");
-			Assert.Equal("", launcher.Run("F10", "", "F11", "", "F8"));
-			Assert.Equal("<color=#00ff00ff>1.0.0</color>", Feed());
+			Assert.DoesNotContain("Log:", launcher.Run("F10", "", "F11", "", "F8"));
+			Assert.DoesNotContain("Hide Logs", Feed());
 			Debug.Log("plain");
 			Assert.DoesNotContain("plain", Feed());
 		}

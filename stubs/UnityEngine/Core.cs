@@ -112,9 +112,18 @@ namespace UnityEngine
 		static HashSet<KeyCode> previous = new HashSet<KeyCode>();
 		static int joystickCount;
 
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !previous.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && previous.Contains(key); }
+		public static bool GetKey(KeyCode key) { return Held(held, key); }
+		public static bool GetKeyDown(KeyCode key) { return Held(held, key) && !Held(previous, key); }
+		public static bool GetKeyUp(KeyCode key) { return !Held(held, key) && Held(previous, key); }
+
+		/// <summary>
+		/// JoystickButtonN is button N of any gamepad.
+		/// </summary>
+		static bool Held(HashSet<KeyCode> keys, KeyCode key)
+		{
+			int button = key - KeyCode.JoystickButton0;
+			return keys.Contains(key) || (button >= 0 && button < 10 && Enumerable.Range(0, 4).Any(j => keys.Contains(KeyCode.Joystick1Button0 + j * 10 + button)));
+		}
 
 		public static string[] GetJoystickNames()
 		{
@@ -225,5 +234,66 @@ namespace UnityEngine.SceneManagement
 		{
 			sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
 		}
+	}
+}
+
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+
+		public override string ToString()
+		{
+			return width + " x " + height + " @ " + refreshRate + "Hz";
+		}
+	}
+
+	/// <summary>
+	/// A 1920 × 1080 display that lists some sizes once per refresh rate, as real displays do. The
+	/// window starts as Unity's command line (-screen-fullscreen, -screen-width, -screen-height)
+	/// says.
+	/// </summary>
+	public static class Screen
+	{
+		static readonly int[,] sizes = { { 800, 600, 60 }, { 800, 600, 75 }, { 1024, 768, 60 }, { 1280, 720, 60 }, { 1280, 720, 75 }, { 1366, 768, 60 }, { 1600, 900, 60 }, { 1920, 1080, 60 }, { 1920, 1080, 144 } };
+
+		public static Resolution[] resolutions
+		{
+			get
+			{
+				Resolution[] list = new Resolution[sizes.GetLength(0)];
+				for (int i = 0; i < list.Length; ++i)
+					list[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = sizes[i, 2] };
+				return list;
+			}
+		}
+
+		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+		public static int width { get; private set; } = Argument("-screen-width", 1280);
+		public static int height { get; private set; } = Argument("-screen-height", 720);
+		public static bool fullScreen { get; private set; } = Argument("-screen-fullscreen", 1) != 0;
+
+		static int Argument(string name, int fallback)
+		{
+			string[] args = Environment.GetCommandLineArgs();
+			int index = Array.IndexOf(args, name);
+			return index >= 0 && index + 1 < args.Length && int.TryParse(args[index + 1], out int value) ? value : fallback;
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public static class QualitySettings
+	{
+		public static int antiAliasing { get; set; }
+		public static int vSyncCount { get; set; }
 	}
 }

@@ -115,7 +115,8 @@ namespace UnityEngine
 		public GameObject(string name = "GameObject")
 		{
 			this.name = name;
-			transform = AddComponent<Transform>();
+			transform = new Transform { gameObject = this };
+			components.Add(transform);
 			Engine.roots.Add(transform);
 		}
 
