@@ -12,6 +12,8 @@ namespace Host
 	/// </summary>
 	public static partial class Scenes
 	{
+		static Transform canvas;
+
 		public static Action Get(string scene)
 		{
 			switch (scene)
@@ -40,7 +42,7 @@ namespace Host
 			Add<InitializationManager>("InitializationManager", managers).preferenceSelector = preferences;
 			Add<FunctionInputManager>("FunctionInputManager", managers);
 
-			Transform canvas = Add<Transform>("Canvas");
+			canvas = Add<Transform>("Canvas");
 			DebugFeedManager feed = Add<DebugFeedManager>("DebugFeedManager", managers);
 			feed.preferencecSelector = preferences;
 			feed.feedText = Add<Text>("FeedText", canvas);
@@ -110,7 +112,11 @@ namespace Host
 			Sound(managers);
 			PauseMenu(managers);
 			Add<DebugManager>("DebugManager", managers);
-			Add<LayerManager>("LayerManager", managers);
+			LayerManager layers = Add<LayerManager>("LayerManager", managers);
+			layers.tilemaps = 1 << GroundLayer;
+			layers.destructAreas = 1 << DestructAreaLayer;
+			layers.pickupables = 1 << PickupableLayer;
+			layers.humanColliders = layers.playerColliders = 1 << HumanLayer;
 			Add<ModeManager>("ModeManager", managers);
 			Add<Camera>("Main Camera");
 
@@ -129,18 +135,19 @@ namespace Host
 			hud.itemGuideDisplay = Add<ItemGuideDisplay>("ItemGuideDisplay", hud.hudRoot.transform);
 			hud.stackDisplay = Add<StackDisplay>("StackDisplay", hud.hudRoot.transform);
 
-			SpawnManager spawnManager = Add<SpawnManager>("SpawnManager", managers);
-			spawnManager.spawnables = new[]
-			{
-				Prefab(1, Add<HumanBase>("Human")),
-				Prefab(2, Add<RegularDoor>("Door")),
-			};
+			hud.coinDisplay.failedUseSpark = Add<ParticleSystem>("Coin Spark", hud.coinDisplay);
+
+			Add<SingletonManager>("SingletonManager", managers);
+			Add<ProgressManager>("ProgressManager", managers);
+			Add<SaveManager>("SaveManager", managers);
+			BookManager books = Add<BookManager>("BookManager", managers);
+			books.pageText = Add<Text>("Book Page", canvas);
+			books.page = books.pageText.gameObject;
+			books.page.SetActive(false);
 
 			ZoneManager zoneManager = Add<ZoneManager>("ZoneManager", managers);
 			zoneManager.zoneRoot = Add<Transform>("Zones");
-			Zone zone = Add<Zone>("Zone A", zoneManager.zoneRoot);
-			Spawn(zone, "Human Spawner", new Configuration { prefabID = 1, variation = 0 }, 0, 0);
-			Spawn(zone, "Door Spawner", new Configuration { prefabID = 2, floatA = 3, floatB = 1 }, 12, 0);
+			Level(Add<SpawnManager>("SpawnManager", managers), Add<Zone>("Zone A", zoneManager.zoneRoot));
 		}
 
 		static SpawnManager.SpawnableInfo Prefab(int prefabID, SpawnableBase prefab)

@@ -3,9 +3,15 @@ using UnityEngine;
 namespace Uurnog
 {
 	/// <summary>
-	/// A view of the HUD.
+	/// The HUD's coin count; it sparks when a coin can't be taken.
 	/// </summary>
 	public class CoinDisplay : MonoBehaviour
 	{
+		public ParticleSystem failedUseSpark;
+
+		public void TriggerFailedUseSpark()
+		{
+			failedUseSpark.Play();
+		}
 	}
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Uurnog
 {
 	/// <summary>
-	/// Knows the prefab of each prefab ID.
+	/// Knows the prefab of each prefab ID, and spawns each zone's spawners: every spawnable gets
+	/// OnSpawn, then every one OnPostSpawn.
 	/// </summary>
 	public class SpawnManager : OctopusManagerBase
 	{
@@ -15,6 +16,22 @@ namespace Uurnog
 		}
 
 		public SpawnableInfo[] spawnables;
+
+		public override void OnAwake()
+		{
+			Spawner[] spawners = Octopus.GetManager<ZoneManager>().zoneRoot.GetComponentsInChildren<Spawner>(true);
+			SpawnableBase[] spawned = new SpawnableBase[spawners.Length];
+			for (int i = 0; i < spawners.Length; ++i)
+			{
+				Zone zone = spawners[i].GetZone();
+				spawned[i] = Instantiate(GetSpawnableInfoByPrefabID(spawners[i].configuration.prefabID).prefab, spawners[i].transform.position, Quaternion.identity, zone.transform);
+				spawned[i].Spawn(zone, spawners[i].GetConfiguration(true));
+			}
+			foreach (SpawnableBase spawnable in spawned)
+			{
+				spawnable.PostSpawn();
+			}
+		}
 
 		public SpawnableInfo GetSpawnableInfoByPrefabID(int prefabID)
 		{

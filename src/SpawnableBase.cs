@@ -10,6 +10,22 @@ namespace Uurnog
 		protected Configuration configuration;
 		protected Zone zone;
 
+		/// <summary>
+		/// Joins the zone with its configuration; SpawnManager then calls OnSpawn.
+		/// </summary>
+		internal void Spawn(Zone zone, Configuration configuration)
+		{
+			this.zone = zone;
+			this.configuration = configuration;
+			zone.spawnables.Add(this);
+			OnSpawn();
+		}
+
+		internal void PostSpawn()
+		{
+			OnPostSpawn();
+		}
+
 		protected virtual void OnSpawn()
 		{
 
@@ -20,8 +36,12 @@ namespace Uurnog
 
 		}
 
+		/// <summary>
+		/// Leaves the zone and goes.
+		/// </summary>
 		public virtual void Despawn(bool wasDamaged)
 		{
+			zone.spawnables.Remove(this);
 			Destroy(gameObject);
 		}
 

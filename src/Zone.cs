@@ -1,11 +1,20 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Uurnog
 {
 	/// <summary>
-	/// A part of the level, holding its spawners.
+	/// A part of the level, holding its spawners and what they spawned.
 	/// </summary>
 	public class Zone : MonoBehaviour
 	{
+		[NonSerialized]
+		public List<SpawnableBase> spawnables = new List<SpawnableBase>();
+
+		public List<SpawnableBase> GetSpawnablesByType(Type type)
+		{
+			return spawnables.FindAll(s => type.IsInstanceOfType(s));
+		}
 	}
 }

@@ -297,3 +297,34 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; }
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// JSON of an object's public fields, as Unity's JsonUtility writes a script's serialized
+	/// fields.
+	/// </summary>
+	public static class JsonUtility
+	{
+		static IEnumerable<System.Reflection.FieldInfo> Fields(object obj)
+		{
+			return obj.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
+				.Where(f => f.DeclaringType.Assembly != typeof(Object).Assembly);
+		}
+
+		public static string ToJson(object obj)
+		{
+			return System.Text.Json.JsonSerializer.Serialize(Fields(obj).ToDictionary(f => f.Name, f => f.GetValue(obj)));
+		}
+
+		public static void FromJsonOverwrite(string json, object obj)
+		{
+			System.Text.Json.JsonElement root = System.Text.Json.JsonDocument.Parse(json).RootElement;
+			foreach (System.Reflection.FieldInfo field in Fields(obj))
+			{
+				if (root.TryGetProperty(field.Name, out System.Text.Json.JsonElement value))
+					field.SetValue(obj, System.Text.Json.JsonSerializer.Deserialize(value.GetRawText(), field.FieldType));
+			}
+		}
+	}
+}

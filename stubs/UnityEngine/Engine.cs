@@ -82,6 +82,7 @@ namespace UnityEngine
 			{
 				Time.BeginFixedStep();
 				Send(SceneBehaviours().Where(b => b.started), "FixedUpdate");
+				Physics2D.Simulate(fixedStep);
 				Time.EndFixedStep();
 			}
 			Send(SceneBehaviours().Where(b => b.started), "Update");

@@ -313,6 +313,16 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : p.x / s.x, s.y == 0 ? 0 : p.y / s.y, s.z == 0 ? 0 : p.z / s.z);
 		}
 
+		public bool IsChildOf(Transform ancestor)
+		{
+			for (Transform t = this; t != null; t = t.parent)
+			{
+				if (t == ancestor)
+					return true;
+			}
+			return false;
+		}
+
 		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index)
