@@ -62,14 +62,11 @@ namespace Host
 				new Book.Variation { sprite = new Mesh { name = "Book" } },
 			};
 
-			spawnManager.spawnables = new[]
-			{
-				Prefab(1, player),
-				Prefab(2, Add<RegularDoor>("Door")),
-				Prefab(3, coin),
-				Prefab(4, bomb),
-				Prefab(5, book),
-			};
+			Prefab(spawnManager, 1, player);
+			Prefab(spawnManager, 2, Add<RegularDoor>("Door"));
+			Prefab(spawnManager, 3, coin);
+			Prefab(spawnManager, 4, bomb);
+			Prefab(spawnManager, 5, book);
 
 			Spawn(zone, "Player Spawner", new Configuration { prefabID = 1 }, 0, 0.9f);
 			Spawn(zone, "Door Spawner", new Configuration { prefabID = 2, floatA = 3, floatB = 1 }, 14, 0);

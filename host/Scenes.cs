@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Uurnog;
@@ -150,10 +151,13 @@ namespace Host
 			Level(Add<SpawnManager>("SpawnManager", managers), Add<Zone>("Zone A", zoneManager.zoneRoot));
 		}
 
-		static SpawnManager.SpawnableInfo Prefab(int prefabID, SpawnableBase prefab)
+		/// <summary>
+		/// Makes the object a prefab that the spawners of the zone find under prefabID.
+		/// </summary>
+		static void Prefab(SpawnManager spawnManager, int prefabID, SpawnableBase prefab)
 		{
 			Engine.MakePrefab(prefab);
-			return new SpawnManager.SpawnableInfo { prefabID = prefabID, prefab = prefab };
+			spawnManager.spawnables = (spawnManager.spawnables ?? new SpawnManager.SpawnableInfo[0]).Append(new SpawnManager.SpawnableInfo { prefabID = prefabID, prefab = prefab }).ToArray();
 		}
 
 		static Spawner Spawn(Zone zone, string name, Configuration configuration, float x, float y)
