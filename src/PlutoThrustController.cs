@@ -287,6 +287,13 @@ namespace Uurnog
 					for (int i = 0; i < rightLiftThrusters.Length; ++i)
 						ApplyThruster (rightLiftThrusters [i], rightLift);
 				}
+				else
+				{
+					for (int i = 0; i < leftLiftThrusters.Length; ++i)
+						ApplyThruster (leftLiftThrusters [i], 0.0f);
+					for (int i = 0; i < rightLiftThrusters.Length; ++i)
+						ApplyThruster (rightLiftThrusters [i], 0.0f);
+				}
 			}
 		}
 

@@ -242,9 +242,9 @@ namespace UnityEngine
 		/// <summary>
 		/// Copies a GameObject with its children and components. Serialized fields are copied
 		/// (arrays, lists and serializable classes deeply) and references into the copied
-		/// hierarchy point at the copy.
+		/// hierarchy point at the copy. A position and rotation given are set before it wakes.
 		/// </summary>
-		internal static GameObject Clone(GameObject source, Transform parent)
+		internal static GameObject Clone(GameObject source, Transform parent, Vector3? position = null, Quaternion rotation = default)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			bool wasSuspended = suspended;
@@ -257,6 +257,11 @@ namespace UnityEngine
 			}
 			suspended = wasSuspended;
 			clone.name = source.name + "(Clone)";
+			if (position != null)
+			{
+				clone.transform.position = position.Value;
+				clone.transform.rotation = rotation;
+			}
 			if (!suspended && clone.activeInHierarchy && InScene(clone))
 				Wake(clone.GetComponentsInChildren<Component>(false));
 			return clone;

@@ -85,11 +85,9 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
 		{
-			T clone = Instantiate(original, parent);
-			Transform transform = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
-			transform.position = position;
-			transform.rotation = rotation;
-			return clone;
+			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject clone = Engine.Clone(source, parent, position, rotation);
+			return original is GameObject ? (T)(Object)clone : (T)(Object)clone.GetComponent(original.GetType());
 		}
 
 		public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
