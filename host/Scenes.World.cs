@@ -77,6 +77,9 @@ namespace Host
 			Spawn(zone, "Spiked Bomb Spawner", new Configuration { prefabID = 4, floatB = 3, spikes = true }, -8, 0.3f);
 			Spawn(zone, "Backpack Book Spawner", new Configuration { prefabID = 5, stringA = "Press V to put what you carry into the backpack." }, 7, 0.2f);
 			Spawn(zone, "Book Spawner", new Configuration { prefabID = 5, variation = 1, stringA = "It was a dark and stormy night." }, 10, 0.2f);
+			Craft(spawnManager, zone);
+			Dog(spawnManager, zone);
+			Uurnog(spawnManager, zone);
 		}
 
 		/// <summary>

@@ -119,7 +119,7 @@ namespace Host
 			layers.pickupables = 1 << PickupableLayer;
 			layers.humanColliders = layers.playerColliders = 1 << HumanLayer;
 			Add<ModeManager>("ModeManager", managers);
-			Add<Camera>("Main Camera");
+			Add<Camera>("Main Camera").gameObject.AddComponent<CameraVolumeRolloff>();
 
 			ModalUtilityManager tools = Add<ModalUtilityManager>("ModalUtilityManager", managers);
 			tools.zoneEditor = Add<ZoneEditor>("ZoneEditor", tools);

@@ -16,6 +16,7 @@ namespace Uurnog
 		public float speed = 5.0f;
 		public float jumpSpeed = 7.0f;
 		public float grabRadius = 1.5f;
+		public Leash leash;
 
 		private PlayerInputManagerDefault input;
 		private ProgressManager progressManager;
@@ -29,6 +30,11 @@ namespace Uurnog
 			input = Octopus.GetManager<PlayerInputManagerDefault>();
 			progressManager = Octopus.GetManager<ProgressManager>();
 			layerManager = Octopus.GetManager<LayerManager>();
+		}
+
+		public bool IsLeashAttached()
+		{
+			return leash != null;
 		}
 
 		protected override void Update()

@@ -16,6 +16,7 @@ namespace Uurnog
 		}
 
 		public SpawnableInfo[] spawnables;
+		public Leash leashPrefab;
 
 		public override void OnAwake()
 		{

@@ -22,7 +22,7 @@ namespace Tests
 
 		static Harness World()
 		{
-			File.Delete(Harness.Find<InitializationManager>() == null ? "" : Path.Combine(Application.persistentDataPath, "Uurnog (File A).json"));
+			File.Delete(Path.Combine(Application.persistentDataPath, "Uurnog (File A).json"));
 			return new Harness("World");
 		}
 
