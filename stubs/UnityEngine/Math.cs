@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static Vector2 up { get { return new Vector2(0, 1); } }
 		public static Vector2 down { get { return new Vector2(0, -1); } }
 		public static Vector2 right { get { return new Vector2(1, 0); } }
-		public static Vector2 left { get { return new Vector2(-1, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
 		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
@@ -144,7 +143,6 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180.0f;
 		public const float Rad2Deg = 180.0f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
@@ -158,11 +156,7 @@ namespace UnityEngine
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0, length); }
 		public static float MoveTowards(float current, float target, float maxDelta) { return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta; }
 		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360); return d > 180 ? d - 360 : d; }
@@ -181,7 +175,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color(1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0); } }
 		public static Color red { get { return new Color(1, 0, 0); } }
 		public static Color green { get { return new Color(0, 1, 0); } }
 		public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }

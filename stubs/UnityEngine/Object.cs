@@ -42,11 +42,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !IsNull(o);
-		}
-
 		public override bool Equals(object other)
 		{
 			return other is Object o ? this == o : other == null && IsNull(this);
@@ -71,19 +66,17 @@ namespace UnityEngine
 				Engine.destroyQueue.Add(obj);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
+		public static T Instantiate<T>(T original, Transform parent = null) where T : Object
 		{
-			return Instantiate(original, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-			GameObject clone = Engine.Clone(source, parent);
-			return original is GameObject ? (T)(Object)clone : (T)(Object)clone.GetComponent(original.GetType());
+			return Clone(original, parent, null, default(Quaternion));
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
+		{
+			return Clone(original, parent, position, rotation);
+		}
+
+		static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion rotation) where T : Object
 		{
 			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
 			GameObject clone = Engine.Clone(source, parent, position, rotation);
@@ -326,11 +319,6 @@ namespace UnityEngine
 		public Transform GetChild(int index)
 		{
 			return children[index];
-		}
-
-		public Transform Find(string childName)
-		{
-			return children.FirstOrDefault(c => c.name == childName);
 		}
 
 		public IEnumerator GetEnumerator()

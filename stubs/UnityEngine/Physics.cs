@@ -23,8 +23,6 @@ namespace UnityEngine
 
 	public sealed class PhysicsMaterial2D : Object
 	{
-		public float friction = 0.4f;
-		public float bounciness;
 	}
 
 	public sealed class Rigidbody2D : Component
@@ -136,7 +134,6 @@ namespace UnityEngine
 	public abstract class Collider2D : Behaviour
 	{
 		public Vector2 offset;
-		public bool isTrigger;
 		public PhysicsMaterial2D sharedMaterial;
 
 		public abstract Bounds bounds { get; }
@@ -204,11 +201,6 @@ namespace UnityEngine
 		public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = -1)
 		{
 			return Query(point, size * 0.5f, 0, layerMask).ToArray();
-		}
-
-		public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = -1)
-		{
-			return OverlapBoxAll(point, size, angle, layerMask).FirstOrDefault();
 		}
 
 		public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = -1)
