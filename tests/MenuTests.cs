@@ -6,8 +6,14 @@ using Xunit;
 
 namespace Tests
 {
-	public class MenuTests
+	public class MenuTests : System.IDisposable
 	{
+		public void Dispose()
+		{
+			File.Delete(Path.Combine(Application.persistentDataPath, "Settings.xml"));
+			Input.SetJoystickCount(0);
+		}
+
 		static string Row(string name)
 		{
 			return Harness.Find<Text>(name).text;
