@@ -40,6 +40,7 @@ namespace Tests
 
 			Assert.Equal("Loading scene Main Menu\n", launcher.Run("click Launch"));
 			Assert.Contains("<language>German</language>", File.ReadAllText(SettingsPath()));
+			File.Delete(SettingsPath());
 		}
 
 		[Fact]
