@@ -1,4 +1,3 @@
-using NiOctopus;
 using NiSpeedMatcher;
 using UnityEngine;
 using Uurnog;
@@ -29,15 +28,8 @@ namespace Host
 			controller.upsideDownThrusters = new[] { Thruster("Upside-Down Thruster", craft, 0, 0.3f, 90) };
 			controller.leftLiftThrusters = new[] { Thruster("Left Lift Thruster", craft, -0.8f, -0.3f, -90) };
 			controller.rightLiftThrusters = new[] { Thruster("Right Lift Thruster", craft, 0.8f, -0.3f, -90) };
-			controller.thrustSoundGroups[0].sound = new Bleep { name = "Thrust", clips = new[] { Clip("Thrust", 1) } };
+			controller.thrustSoundGroups[0].sound = OneClipBleep("Thrust", 1);
 			controller.thrustSoundGroups[0].thrusters = craft.GetComponentsInChildren<ParticleSystem>();
-
-			Transform loops = Object.FindObjectOfType<LoopManager>().transform;
-			for (int i = 0; i < 2; ++i)
-			{
-				LoopVoice voice = Add<LoopVoice>("Craft LoopVoice " + i, loops);
-				voice.source = voice.gameObject.AddComponent<AudioSource>();
-			}
 
 			Prefab(spawnManager, 30, craft);
 			Spawn(zone, "Craft Spawner", new Configuration { prefabID = 30 }, -18, 4);

@@ -35,10 +35,7 @@ namespace Host
 			dog.gameObject.AddComponent<CycleAnimator>();
 			dog.mainCollider = dog.GetComponent<BoxCollider2D>();
 			dog.regularGroundController = dog.GetComponent<GroundController>();
-			dog.leashedGroundController = dog.gameObject.AddComponent<GroundController>();
-			dog.leashedGroundController.body = dog.rigidbody2D;
-			dog.leashedGroundController.bodyCollider = dog.mainCollider;
-			dog.leashedGroundController.groundLayers = 1 << GroundLayer;
+			dog.leashedGroundController = Grounded(dog, dog.mainCollider);
 			dog.leashedGroundController.acceleration = 120;
 			dog.groundDetector = dog.gameObject.AddComponent<GroundDetector>();
 			dog.groundDetector.body = dog.rigidbody2D;
@@ -51,21 +48,16 @@ namespace Host
 			dog.barkParticleSystem = Add<ParticleSystem>("Bark Particles", dog);
 			dog.joinExplosion = Effect("Dog Join", 0);
 			dog.timeoutExplosion = Effect("Dog Timeout", 0);
-			dog.leashSFX = DogBleep("Leash", 0.3f);
-			dog.footstepSFX = DogBleep("Footstep", 0.05f);
-			dog.jumpSFX = DogBleep("Dog Jump", 0.2f);
-			dog.whineSFX = DogBleep("Whine", 0.4f);
-			dog.ruffSFX = DogBleep("Ruff", 0.2f);
-			dog.barkSFX = DogBleep("Bark", 0.4f);
+			dog.leashSFX = OneClipBleep("Leash", 0.3f);
+			dog.footstepSFX = OneClipBleep("Footstep", 0.05f);
+			dog.jumpSFX = OneClipBleep("Dog Jump", 0.2f);
+			dog.whineSFX = OneClipBleep("Whine", 0.4f);
+			dog.ruffSFX = OneClipBleep("Ruff", 0.2f);
+			dog.barkSFX = OneClipBleep("Bark", 0.4f);
 			dog.variations = new[] { DogVariation("Dog", Color.white, null), DogVariation("Gun Dog", Color.red, bullet) };
 
 			Prefab(spawnManager, 10, dog);
 			Spawn(zone, "Dog Spawner", new Configuration { prefabID = 10, variation = 1 }, -12, 0.35f);
-		}
-
-		static Bleep DogBleep(string name, float seconds)
-		{
-			return new Bleep { name = name, clips = new[] { Clip(name, seconds) } };
 		}
 
 		static Doggy.Variation DogVariation(string name, Color color, Bullet bullet)

@@ -15,7 +15,7 @@ namespace Host
 			Add<PlayerInputManagerDefault>("PlayerInputManager", managers);
 
 			PlayMenuRoot root = Add<PlayMenuRoot>("PlayMenu");
-			Bleep bleep = new Bleep { name = "Menu", clips = new[] { Clip("Menu", 0.1f) } };
+			Bleep bleep = OneClipBleep("Menu", 0.1f);
 			root.leftBleep = root.rightBleep = root.verticalBleep = bleep;
 			PlayMenuControls controls = Add<PlayMenuControls>("Controls", root);
 			controls.gameObject.SetActive(false);

@@ -26,7 +26,7 @@ namespace Host
 			tones.soundbankRoot = Add<Transform>("Soundbanks", managers);
 			Add<BleepBank>("Bleeps", tones.soundbankRoot).bleeps = new[]
 			{
-				new Bleep { name = "Blip", clips = new[] { Clip("Blip", 0.25f) } },
+				OneClipBleep("Blip", 0.25f),
 				new Bleep { name = "Count", clips = new[] { Clip("Count 0", 0.5f), Clip("Count 1", 0.5f), Clip("Count 2", 0.5f) }, volume = 0.5f },
 			};
 			Add<MultiAccentBank>("Accents", tones.soundbankRoot).variations = new[]
@@ -36,7 +36,7 @@ namespace Host
 			};
 
 			LoopManager loops = Add<LoopManager>("LoopManager", managers);
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < 10; ++i)
 			{
 				LoopVoice voice = Add<LoopVoice>("LoopVoice " + i, loops);
 				voice.source = voice.gameObject.AddComponent<AudioSource>();
@@ -48,6 +48,14 @@ namespace Host
 			Add<GunModulationSource>("GunModulationSource", modulation).id = "Gun";
 			Add<UurnogModulationSource>("UurnogModulationSource", modulation).id = "Uurnog";
 			Add<BleepManager>("BleepManager", managers);
+		}
+
+		/// <summary>
+		/// A bleep of one silent clip of that length.
+		/// </summary>
+		static Bleep OneClipBleep(string name, float seconds)
+		{
+			return new Bleep { name = name, clips = new[] { Clip(name, seconds) } };
 		}
 
 		static AudioClip Clip(string name, float seconds)

@@ -1,4 +1,3 @@
-using NiOctopus;
 using UnityEngine;
 using Uurnog;
 
@@ -8,7 +7,7 @@ namespace Host
 	{
 		/// <summary>
 		/// The Uurnog between its borders, its two wheels under constant torque, a module on it
-		/// with a child module on top, a bomb near it, and loop voices for its sounds.
+		/// with a child module on top, a bomb near it.
 		/// </summary>
 		static void Uurnog(SpawnManager spawnManager, Zone zone)
 		{
@@ -16,8 +15,8 @@ namespace Host
 			zone.rightUurnogBorder = Add<Transform>("Uurnog Right Border", zone, 36, 0);
 
 			TheUurnog uurnog = Body<TheUurnog>("Uurnog", 4, 1.6f, 0);
-			uurnog.constantSFX = new Bleep { name = "Uurnog Hum", clips = new[] { Clip("Uurnog Hum", 2) } };
-			uurnog.motorSFX = new Bleep { name = "Uurnog Motor", clips = new[] { Clip("Uurnog Motor", 1) } };
+			uurnog.constantSFX = OneClipBleep("Uurnog Hum", 2);
+			uurnog.motorSFX = OneClipBleep("Uurnog Motor", 1);
 			uurnog.torqueWheels = new[] { Wheel("Uurnog Back Wheel", uurnog, -1.5f), Wheel("Uurnog Front Wheel", uurnog, 1.5f) };
 			uurnog.motorSource = uurnog.torqueWheels[0].GetComponent<Rigidbody2D>();
 
@@ -31,20 +30,13 @@ namespace Host
 			module.moduleExplosionPrefab = Effect("Uurnog Module Explosion", 0);
 			module.damageParticles = Add<ParticleSystem>("Smoke", module);
 			module.balloonParticles = Add<ParticleSystem>("Balloon", module);
-			module.balloonBleep = new Bleep { name = "Uurnog Balloon", clips = new[] { Clip("Uurnog Balloon", 1) } };
+			module.balloonBleep = OneClipBleep("Uurnog Balloon", 1);
 			module.dropMaterial = new PhysicsMaterial2D { name = "Uurnog Module Drop" };
 			module.variations = new[]
 			{
 				new UurnogModuleBase.Variation { inactiveMesh = new Mesh { name = "Uurnog Base" }, activeMesh = new Mesh { name = "Uurnog Base Active" } },
 				new UurnogModuleBase.Variation { inactiveMesh = new Mesh { name = "Uurnog Turret" }, activeMesh = new Mesh { name = "Uurnog Turret Active" } },
 			};
-
-			Transform loops = Object.FindObjectOfType<LoopManager>().transform;
-			for (int i = 0; i < 4; ++i)
-			{
-				LoopVoice voice = Add<LoopVoice>("Uurnog LoopVoice " + i, loops);
-				voice.source = voice.gameObject.AddComponent<AudioSource>();
-			}
 
 			Prefab(spawnManager, 20, uurnog);
 			Prefab(spawnManager, 21, module);

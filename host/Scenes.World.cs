@@ -45,7 +45,7 @@ namespace Host
 			bomb.spikedInactiveSprites = Meshes("Spiked Bomb");
 			bomb.spikedActiveSprites = Meshes("Spiked Bomb Active");
 			bomb.spikedDottedSprites = Meshes("Spiked Bomb Dotted");
-			bomb.armSFX = new Bleep { name = "Arm", clips = new[] { Clip("Arm", 0.3f) } };
+			bomb.armSFX = OneClipBleep("Arm", 0.3f);
 			bomb.countdownSFX = new Bleep { name = "Count", clips = new[] { Clip("Count 0", 0.2f), Clip("Count 1", 0.2f), Clip("Count 2", 0.2f), Clip("Count 3", 0.2f) } };
 			bomb.explosionEffect = blast;
 
@@ -53,9 +53,9 @@ namespace Host
 			book.groundController = book.GetComponent<GroundController>();
 			book.meshFilter = book.GetComponent<MeshFilter>();
 			book.unlockEffect = Add<ParticleSystem>("Sparkle", book);
-			book.openBleep = new Bleep { name = "Open", clips = new[] { Clip("Open", 0.2f) } };
-			book.closeBleep = new Bleep { name = "Close", clips = new[] { Clip("Close", 0.2f) } };
-			book.unlockBackpackSparkle = new Bleep { name = "Unlock", clips = new[] { Clip("Unlock", 0.5f) } };
+			book.openBleep = OneClipBleep("Open", 0.2f);
+			book.closeBleep = OneClipBleep("Close", 0.2f);
+			book.unlockBackpackSparkle = OneClipBleep("Unlock", 0.5f);
 			book.variations = new[]
 			{
 				new Book.Variation { unlocksBackpack = true, sprite = new Mesh { name = "Backpack Book" } },
@@ -94,15 +94,24 @@ namespace Host
 			BoxCollider2D collider = spawnable.gameObject.AddComponent<BoxCollider2D>();
 			collider.size = new Vector2(width, height);
 			spawnable.gameObject.AddComponent<MeshFilter>();
-			GroundController groundController = spawnable.gameObject.AddComponent<GroundController>();
-			groundController.body = spawnable.rigidbody2D;
-			groundController.bodyCollider = collider;
-			groundController.groundLayers = 1 << GroundLayer;
+			Grounded(spawnable, collider);
 			BoxCollider2D area = Add<BoxCollider2D>("Destruct Area", spawnable);
 			area.size = collider.size;
 			area.gameObject.layer = DestructAreaLayer;
 			area.gameObject.AddComponent<DestructArea>().destructable = spawnable;
 			return spawnable;
+		}
+
+		/// <summary>
+		/// A ground controller that keeps the spawnable's body on the ground by that collider.
+		/// </summary>
+		static GroundController Grounded(DestructableBase spawnable, Collider2D collider)
+		{
+			GroundController groundController = spawnable.gameObject.AddComponent<GroundController>();
+			groundController.body = spawnable.rigidbody2D;
+			groundController.bodyCollider = collider;
+			groundController.groundLayers = 1 << GroundLayer;
+			return groundController;
 		}
 
 		static Explosion Effect(string name, float blastRadius)
