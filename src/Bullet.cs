@@ -21,6 +21,7 @@ namespace Uurnog
 		private float force;
 		private DestructableBase immune;
 		private HumanBase offender;
+		private LayerMask destructAreas;
 
 		public static void Create(Bullet prefab, Collider2D[] ignoreColliders, HumanBase carrier, Zone zone, Vector3 position, Vector2 velocity, Vector2 baseVelocity, float force, DestructableBase immune, HumanBase offender)
 		{
@@ -32,12 +33,13 @@ namespace Uurnog
 			bullet.force = force;
 			bullet.immune = immune;
 			bullet.offender = offender;
+			bullet.destructAreas = Octopus.GetManager<LayerManager>().destructAreas;
 		}
 
 		void FixedUpdate()
 		{
 			transform.position += (Vector3)(velocity * Time.deltaTime);
-			DestructableBase hit = Physics2D.OverlapCircleAll(transform.position, radius, Octopus.GetManager<LayerManager>().destructAreas).Except(ignoreColliders)
+			DestructableBase hit = Physics2D.OverlapCircleAll(transform.position, radius, destructAreas).Except(ignoreColliders)
 				.Select(c => c.GetComponent<DestructArea>().destructable).FirstOrDefault(d => d != immune && d != carrier);
 			if (hit != null)
 			{
