@@ -73,6 +73,12 @@ namespace Host
 			launch.controllerVibration = Dropdown("Vibration", screen, launch, "Launcher/Off", "Launcher/On");
 
 			launch.language = Dropdown("Language", screen, launch, null);
+			// The caption shows the chosen language's own name, as the items do, from the index
+			// text that the dropdown writes into a child of it.
+			Text caption = launch.language.captionText;
+			launch.language.captionText = Add<Text>("Language Label Index", caption);
+			launch.language.captionText.fontSize = 20;
+			caption.gameObject.AddComponent<LocalizedLanguageOption>().master = launch.language.captionText;
 			for (int i = 0; i < 2; ++i)
 			{
 				Text item = Add<Text>("Language Item " + i, launch.language.transform.GetChild(1));

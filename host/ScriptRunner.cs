@@ -46,7 +46,7 @@ namespace Host
 			switch (command)
 			{
 				case "hold":
-					Frames(int.Parse(words[words.Length - 1]), words.Skip(1).Take(words.Length - 2).ToArray());
+					Keys(int.Parse(words[words.Length - 1]), words.Skip(1).Take(words.Length - 2).ToArray());
 					break;
 				case "wait":
 					Frames(int.Parse(words[1]));
@@ -70,13 +70,21 @@ namespace Host
 					Show(string.Join(" ", words.Skip(1)));
 					break;
 				default:
-					string unknown = words.FirstOrDefault(w => !Enum.TryParse(w, out KeyCode key));
-					if (unknown != null)
-						output.WriteLine("Unknown command or key: " + unknown);
-					else
-						Frames(1, words);
+					Keys(1, words);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// Runs the frames with the keys held, or names the first word that is no key and runs none.
+		/// </summary>
+		void Keys(int count, string[] keys)
+		{
+			string unknown = keys.FirstOrDefault(w => !Enum.TryParse(w, out KeyCode key));
+			if (unknown != null)
+				output.WriteLine("Unknown command or key: " + unknown);
+			else
+				Frames(count, keys);
 		}
 
 		void Frames(int count, params string[] keys)

@@ -40,6 +40,8 @@ namespace Uurnog
 		void Start()
 		{
 			Initialize();
+			// Redraws the controls that show the dropdowns' new values, as OnChangeSetting does.
+			LocalizedUIControlBase.RefreshAll();
 		}
 		/// <summary>
 		/// Called explicitly rather than from OnAwake. initialized stays false until the end, so

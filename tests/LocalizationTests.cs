@@ -31,8 +31,14 @@ namespace Tests
 			Text deutsch = Harness.Find<Text>("Language Item 0 Name");
 			Assert.Equal(("DEUTSCH", "Plain Serif", 24), (deutsch.text, deutsch.font.name, deutsch.fontSize));
 			Assert.Equal("English", Harness.Find<Text>("Language Item 1 Name").text);
+			Assert.Equal(("English", "Plain Sans"), (Harness.Find<Text>("Language Label").text, Harness.Find<Text>("Language Label").font.name));
+
+			int frame = Time.frameCount;
+			Assert.Equal("Unknown command or key: Right\n", launcher.Run("hold Right 3"));
+			Assert.Equal(frame, Time.frameCount);
 
 			launcher.Run("select Display Mode 0", "select Resolution 5", "select Language 0");
+			Assert.Equal("DEUTSCH", Harness.Find<Text>("Language Label").text);
 			Assert.Equal("1920 X 1080", Options("Resolution").Last());
 			Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
 			Assert.Equal(new[] { "VOLLBILD", "RANDLOS", "FENSTER" }, Options("Display Mode"));
