@@ -16,13 +16,13 @@ namespace Uurnog
 
 		protected PickupableBase carried;
 
-		public void Carry(PickupableBase pickupable)
+		public virtual void Carry(PickupableBase pickupable)
 		{
 			carried = pickupable;
 			pickupable.carrier = this;
 		}
 
-		protected void Drop()
+		protected virtual void Drop()
 		{
 			carried.carrier = null;
 			carried = null;

@@ -21,6 +21,7 @@ namespace Uurnog
 		private PlayerInputManagerDefault input;
 		private ProgressManager progressManager;
 		private LayerManager layerManager;
+		private ItemGuideDisplay itemGuideDisplay;
 		private List<PickupableBase> backpack = new List<PickupableBase>();
 
 		protected override void OnSpawn()
@@ -30,6 +31,22 @@ namespace Uurnog
 			input = Octopus.GetManager<PlayerInputManagerDefault>();
 			progressManager = Octopus.GetManager<ProgressManager>();
 			layerManager = Octopus.GetManager<LayerManager>();
+			itemGuideDisplay = Octopus.GetManager<HUDManager>().itemGuideDisplay;
+		}
+
+		/// <summary>
+		/// The HUD's use hint follows what the player carries.
+		/// </summary>
+		public override void Carry(PickupableBase pickupable)
+		{
+			base.Carry(pickupable);
+			itemGuideDisplay.RefreshUseText(true, pickupable.configuration);
+		}
+
+		protected override void Drop()
+		{
+			itemGuideDisplay.RefreshUseText(false, carried.configuration);
+			base.Drop();
 		}
 
 		public bool IsLeashAttached()
@@ -40,6 +57,14 @@ namespace Uurnog
 		protected override void Update()
 		{
 			base.Update();
+
+			// What went into the backpack is stored and switched off a frame later, once its own
+			// Update has seen that it is no longer carried: an open book closes its page there.
+			foreach (PickupableBase stored in backpack.Where(p => p.gameObject.activeSelf))
+			{
+				stored.OnPutIntoBackpack();
+				stored.gameObject.SetActive(false);
+			}
 
 			int move = (input.HumanHolding(PlayerInputManagerDefault.PlayerAction.Right) ? 1 : 0) - (input.HumanHolding(PlayerInputManagerDefault.PlayerAction.Left) ? 1 : 0);
 			if (move != 0)
@@ -82,11 +107,8 @@ namespace Uurnog
 			{
 				if (carried != null)
 				{
-					PickupableBase stored = carried;
+					backpack.Add(carried);
 					Drop();
-					stored.OnPutIntoBackpack();
-					stored.gameObject.SetActive(false);
-					backpack.Add(stored);
 				}
 				else if (backpack.Count > 0)
 				{

@@ -7,7 +7,7 @@ namespace Uurnog
 	/// </summary>
 	public class SpawnableBase : MonoBehaviour
 	{
-		protected Configuration configuration;
+		protected internal Configuration configuration;
 		protected Zone zone;
 
 		/// <summary>

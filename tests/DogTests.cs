@@ -41,11 +41,16 @@ namespace Tests
 		[Fact]
 		public void PlayerLeashesTheDogWhichFollowsUntilUnleashedOrStored()
 		{
-			Leash();
+			UnityEngine.UI.Text hint = Harness.Find<UnityEngine.UI.Text>("Use Text");
+			Player().rigidbody2D.position = new Vector2(Dog().transform.position.x + 0.5f, 0.9f);
+			world.Run("X");
+			Assert.Equal((true, "C: Leash"), (hint.gameObject.activeSelf, hint.text));
+			world.Run("C");
 			Assert.True(Dog().IsLeashAttached() && Player().IsLeashAttached());
 			Assert.Equal(Vector3.up, Harness.Find<Transform>("Join Sticker").localPosition);
 			Assert.Contains("Leash", Watch(1));
 			world.Run("X", "wait 90");
+			Assert.False(hint.gameObject.activeSelf);
 			List<string> seen = Watch(150, "RightArrow");
 			Assert.InRange(Player().transform.position.x - Dog().transform.position.x, 0, 1.6f);
 			Assert.Contains("Gun Dog Run 2", seen);

@@ -56,7 +56,8 @@ namespace Tests
 			Assert.True(book.gameObject.activeSelf);
 			world.Run("X", "wait 30");
 			Assert.True(book.transform.position.x > Player().transform.position.x + 1);
-			world.Run("wait 60");
+			world.Run("wait 90");
+			Assert.Equal(0, book.rigidbody2D.velocity.x);
 
 			Harness.Find<ProgressManager>().backpackUnlocked = true;
 			Near<Book>(book.transform.position.x);
@@ -166,6 +167,8 @@ namespace Tests
 			Harness.Find<SaveManager>().SaveProgressDelayed(false, false, "Again.");
 			Assert.Equal("Log: Progress saved: Again.\n", world.Run(""));
 			Assert.False(unlocking.unlockEffect.isPlaying);
+			world.Run("V", "");
+			Assert.False(page.activeSelf);
 
 			new Harness("World");
 			Assert.True(Harness.Find<ProgressManager>().backpackUnlocked);

@@ -4,8 +4,9 @@ using UnityEngine;
 namespace DravaVia
 {
 	/// <summary>
-	/// Moves its body toward a target x velocity, tells whether a thin box under its collider
-	/// overlaps a collider of the ground layers, and keeps a grounded body from sinking.
+	/// Moves its body toward a target x velocity, or without one slows a grounded body to rest
+	/// as ground friction does, tells whether a thin box under its collider overlaps a collider
+	/// of the ground layers, and keeps a grounded body from sinking.
 	/// </summary>
 	public class GroundController : MonoBehaviour
 	{
@@ -13,6 +14,7 @@ namespace DravaVia
 		public Collider2D bodyCollider;
 		public LayerMask groundLayers;
 		public float acceleration = 60.0f;
+		public float friction = 10.0f;
 		public float probeDepth = 0.05f;
 
 		private float? targetVelocity;
@@ -43,12 +45,16 @@ namespace DravaVia
 
 		void FixedUpdate()
 		{
+			Collider2D ground = Ground();
 			if (targetVelocity.HasValue)
 			{
 				body.velocity = new Vector2(Mathf.MoveTowards(body.velocity.x, targetVelocity.Value, acceleration * Time.deltaTime), body.velocity.y);
 			}
+			else if (ground != null)
+			{
+				body.velocity = new Vector2(Mathf.MoveTowards(body.velocity.x, 0, friction * Time.deltaTime), body.velocity.y);
+			}
 
-			Collider2D ground = Ground();
 			if (ground != null && body.velocity.y <= 0)
 			{
 				body.velocity = new Vector2(body.velocity.x, 0);
