@@ -47,7 +47,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A wheel turns under its constant torque; nothing rolls it along the ground.
+		/// A wheel turns under its constant torque and, touching the ground, rolls the Uurnog along.
 		/// </summary>
 		static ConstantForce2D Wheel(string name, Component uurnog, float x)
 		{
@@ -55,6 +55,7 @@ namespace Host
 			wheel.gravityScale = 0;
 			wheel.inertia = 320;
 			wheel.angularDrag = 5;
+			wheel.gameObject.AddComponent<CircleCollider2D>().radius = 0.5f;
 			return wheel.gameObject.AddComponent<ConstantForce2D>();
 		}
 	}

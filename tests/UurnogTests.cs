@@ -30,8 +30,16 @@ namespace Tests
 			AudioSource motor = Source("Uurnog Motor");
 			PlayerAt(0, 30);
 			Assert.Equal(new[] { 0f, 0f, 0.5f }, new[] { Torque(), motor.volume, motor.pitch });
+			Camera.main.transform.position = new Vector3(23, 0.8f, -10);
+			world.Run("");
+			TheUurnog u = Uurnog();
+			Assert.Equal(new[] { 0.95, 0.9, 0.8, 0.6 }, new[] { u.minimalProximity, u.weakProximity, u.mediumProximity, u.strongProximity }.Select(p => System.Math.Round(p, 2)));
 			PlayerAt(18, 30);
 			Assert.Equal(new[] { 10000f, 1f, 1.39f }, new[] { Torque(), motor.volume, (float)System.Math.Round(motor.pitch, 2) });
+			Rigidbody2D wheel = Uurnog().torqueWheels[0].GetComponent<Rigidbody2D>();
+			Assert.Equal(-wheel.angularVelocity / Mathf.Rad2Deg * 0.5f, Uurnog().rigidbody2D.velocity.x, 1);
+			Assert.InRange(Uurnog().transform.position.x, 24, 25.5f);
+			Assert.All(Modules(), m => Assert.Equal(Uurnog().transform.position.x, m.transform.position.x, 2));
 			PlayerAt(34);
 			Assert.Equal(-10000, Torque());
 
@@ -39,14 +47,9 @@ namespace Tests
 			PlayerAt(23);
 			Assert.Equal(-10000, Torque());
 			Object.Destroy(Harness.Find<Player>().gameObject);
-			Uurnog().rigidbody2D.position = new Vector2(30, 0.8f);
+			Uurnog().rigidbody2D.position = new Vector2(31, 0.8f);
 			world.Run("wait 2");
 			Assert.Equal(new[] { 10000f, -1f }, new[] { Torque(), Uurnog().playerDistance });
-
-			Camera.main.transform.position = new Vector3(27, 0.8f, -10);
-			world.Run("");
-			TheUurnog u = Uurnog();
-			Assert.Equal(new[] { 0.95, 0.9, 0.8, 0.6 }, new[] { u.minimalProximity, u.weakProximity, u.mediumProximity, u.strongProximity }.Select(p => System.Math.Round(p, 2)));
 		}
 
 		[Fact]
@@ -137,10 +140,10 @@ namespace Tests
 		public void TargetShiftAlternatesAndAMissingBorderOpensItsSide()
 		{
 			Harness.Find<Zone>().leftUurnogBorder = null;
-			PlayerAt(-50);
-			Assert.Equal(10000, Torque());
 			PlayerAt(50);
 			Assert.Equal(0, Torque());
+			PlayerAt(-50);
+			Assert.Equal(10000, Torque());
 
 			PlayerAt(26, 200);
 			Assert.Equal(new[] { 1f, -1f, 1f }, Enumerable.Range(0, 3).Select(i => { float sign = Mathf.Sign(Torque()); world.Run("wait 180"); return sign; }));

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: bodies that integrate gravity, forces, torque and drag and
 // move their transforms, constant forces, fixed joints, and box and circle colliders for overlap
-// queries on layer masks. There is no collision response.
+// queries on layer masks. There is no collision response; in its place, a wheel (a body with a
+// circle collider under another body) that touches the ground rolls that body along.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -183,6 +184,19 @@ namespace UnityEngine
 				return Vector2.Distance(center, worldCenter) <= radius + worldRadius;
 			return BoxOverlapsCircle(center, half, worldCenter, worldRadius);
 		}
+
+		/// <summary>
+		/// Stands in for a wheel's grip: a body with this collider, under another body, that
+		/// touches a collider with no body rolls that body along at its rim speed without
+		/// slipping, a counter-clockwise turn toward -x.
+		/// </summary>
+		internal void Roll()
+		{
+			Rigidbody2D wheel = GetComponent<Rigidbody2D>();
+			Rigidbody2D vehicle = transform.parent == null ? null : transform.parent.GetComponentInParent<Rigidbody2D>();
+			if (wheel != null && vehicle != null && Physics2D.OverlapCircleAll(worldCenter, worldRadius).Any(c => c.GetComponentInParent<Rigidbody2D>() == null))
+				vehicle.velocity = new Vector2(-wheel.angularVelocity / Mathf.Rad2Deg * worldRadius, vehicle.velocity.y);
+		}
 	}
 
 	public static class Physics2D
@@ -219,6 +233,8 @@ namespace UnityEngine
 		internal static void Simulate(float dt)
 		{
 			List<Component> components = Engine.SceneComponents(false).ToList();
+			foreach (CircleCollider2D wheel in components.OfType<CircleCollider2D>().Where(c => c.enabled))
+				wheel.Roll();
 			foreach (Rigidbody2D body in components.OfType<Rigidbody2D>())
 				body.Step(dt);
 			foreach (FixedJoint2D joint in components.OfType<FixedJoint2D>().Where(j => j.enabled))
