@@ -129,6 +129,9 @@ namespace Uurnog {
         protected override void OnUse()
         {
             configuration.floatA = 1f;
+            // Each arming waits out armDelay and plays the arm sound again, also after a Heal.
+            countdownToArmed = armDelay;
+            armSfxHasPlayed = false;
         }
 
         protected override void OnDamageCallback(DamageType damageType)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -66,9 +67,9 @@ namespace Uurnog
                         if (identifier != string.Empty)
                         {
                             // The Content Type row must come before the other Meta rows, and
-                            // System Language before the remaining ones. Otherwise
-                            // contentTypes[col] or the column lookup throws. Unknown Meta rows
-                            // match no case and are ignored.
+                            // System Language before the remaining ones. Otherwise the rows
+                            // before Content Type are ignored or the column lookup throws. Unknown
+                            // Meta rows match no case and are ignored.
                             if (identifier.StartsWith("Meta:"))
                             {
                                 switch (identifier)
@@ -157,7 +158,7 @@ namespace Uurnog
             for (int col = 1; col < items.Length; ++col)
             {
                 //If the item is flagged as a language and has data
-                if ((contentTypes[col] == "Language") && (items[col].Trim() != string.Empty))
+                if ((col < contentTypes.Count) && (contentTypes[col] == "Language") && (items[col].Trim() != string.Empty))
                 {
                     //Call the passed in method and parse the expected type from the data in col
                     method(items[col].Trim(), col);
@@ -247,9 +248,9 @@ namespace Uurnog
         {
             //Lookup language by the given column
             SystemLanguage systemLanguage = systemLanguageByColumn[column];
-            // Parsed with the current culture's decimal separator. A language without this row
-            // keeps 0, which scales font sizes to 0.
-            languages[systemLanguage].sizeMultiplier = float.Parse(item);
+            // Parsed with a point as the decimal separator, whatever the culture. A language without
+            // this row keeps 0, which scales font sizes to 0.
+            languages[systemLanguage].sizeMultiplier = float.Parse(item, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

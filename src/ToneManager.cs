@@ -130,11 +130,15 @@ namespace Uurnog
 		{
 			if (soundbanksByName == null)
 			{
-				soundbanksByName = new Dictionary<string, SoundbankBase>();
+				Dictionary<string, SoundbankBase> map = new Dictionary<string, SoundbankBase>();
 				for (int i = 0; i < soundbanks.Length; i++)
 				{
-					soundbanksByName.Add(soundbanks[i].name, soundbanks[i]);
+					if (soundbanks[i] != null)
+					{
+						map.Add(soundbanks[i].name, soundbanks[i]);
+					}
 				}
+				soundbanksByName = map;
 			}
 
 			if (!soundbanksByName.ContainsKey(name))

@@ -229,7 +229,7 @@ namespace Uurnog
 				{
 					rigidbody2D.AddForceAtPosition ((Quaternion.Euler(0.0f, 0.0f, Random.Range(-forceRandomAngle, forceRandomAngle)) * -balloonParticles.transform.right) * balloonForce, balloonParticles.transform.position);
 
-					balloonLoopVoice.SetPitchMultiplier (MathTools.Repeat (angleToPitchMultiplier.Evaluate (rigidbody2D.rotation), -180.0f, 180.0f));
+					balloonLoopVoice.SetPitchMultiplier (angleToPitchMultiplier.Evaluate (MathTools.Repeat (rigidbody2D.rotation, -180.0f, 180.0f)));
 				}
 				else if (isDropping == false)
 				{
@@ -311,7 +311,7 @@ namespace Uurnog
 				deathInitiated				= true;
 
 				balloonLoopVoice			= loopManager.GetFreeVoice ().Take (transform);
-				balloonLoopVoice.Play (balloonBleep, 1.0f, MathTools.Repeat (angleToPitchMultiplier.Evaluate (rigidbody2D.rotation), -180.0f, 180.0f));
+				balloonLoopVoice.Play (balloonBleep, 1.0f, angleToPitchMultiplier.Evaluate (MathTools.Repeat (rigidbody2D.rotation, -180.0f, 180.0f)));
 
 				modulationSource.OnUurnogAction (UurnogModulationSource.UurnogAction.BalloonStarted);
 			}

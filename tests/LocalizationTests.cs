@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -91,7 +92,8 @@ namespace Tests
 			localization.fonts = new System.Collections.Generic.List<Font>();
 			localization.spreadsheet = new TextAsset { text = string.Join("\n",
 				"Meta: Content Type\tLanguage\tComment\tLanguage\tLanguage",
-				"Meta: System Language\tEnglish\t\tSwedish\tDanish",
+				"Meta: System Language\tEnglish\t\tSwedish\tDanish\t",
+				"Meta: Size Multiplier\t1\t\t1.5\t1\tnotes",
 				"Meta: Language Name\tEnglish\t\tSvenska\tDansk",
 				"Meta: Enabled\tTRUE\t\tTRUE\tFALSE",
 				"Meta: Unknown\tx\t\tx\tx",
@@ -100,7 +102,10 @@ namespace Tests
 				"Yes\tYes\tnote\t\tJa",
 				"Category: Items\t",
 				"Yes\tYeah\t\tJa\tJa") };
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			localization.Initialize();
+			CultureInfo.CurrentCulture = culture;
 
 			Assert.Equal(new[] { "Dansk", "English", "Svenska" }, localization.GetLanguageList(false).Select(l => l.name));
 			Assert.Equal(new[] { "English", "Svenska" }, localization.GetLanguageList(true).Select(l => l.name));
@@ -109,6 +114,7 @@ namespace Tests
 			localization.SetLanguage(SystemLanguage.Swedish);
 			Assert.True(localization.TryGetText("Menus", "Yes", out string blank, false));
 			Assert.Equal("", blank);
+			Assert.Equal(1.5f, localization.GetSizeMultiplier(false));
 			Assert.True(localization.TryGetText("Items", "Yes", out string yes, true));
 			Assert.Equal("Yeah", yes);
 			Assert.False(localization.TryGetText("Menus", "No", out _, false));

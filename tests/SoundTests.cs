@@ -106,6 +106,7 @@ namespace Tests
 		[Fact]
 		public void BanksGiveVariationsByIndexAndNameAndAccentPicksTheClip()
 		{
+			Host.Scenes.Add<Transform>("Notes", tones.soundbankRoot);
 			BleepBank bleeps = (BleepBank)tones.GetSoundbankByName("Bleeps");
 			Assert.Equal((2, "Count"), (bleeps.GetVariationCount(), bleeps.GetVariationName(1)));
 			Assert.Same(bleeps.GetVariation(1), bleeps.GetVariationByName("Count"));
