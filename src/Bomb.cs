@@ -75,8 +75,8 @@ namespace Uurnog {
 
             // The frame index is floatB clamped to the last mesh and rounded up. With floatB 5 and
             // 4 meshes the index is 3; with 1.2 it is 2.
-            Mesh[] meshM = configuration.floatA == 1f ? (beatFlipFlop ? dottedSelected : activeSelected) : inactiveSelected;
-            meshFilter.sharedMesh = meshM[Mathf.CeilToInt(Mathf.Min(configuration.floatB, meshM.Length - 1))];
+            Mesh[] meshes = configuration.floatA == 1f ? (beatFlipFlop ? dottedSelected : activeSelected) : inactiveSelected;
+            meshFilter.sharedMesh = meshes[Mathf.CeilToInt(Mathf.Min(configuration.floatB, meshes.Length - 1))];
             if (configuration.floatA == 1f)
             {
                 // Unless every beat counts, the count drops only on every other beat. The half
