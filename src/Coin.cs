@@ -41,8 +41,8 @@ namespace Uurnog {
         protected override bool OnIsUsableByPlayer() {
             Player player = GetCarryingHuman() as Player;
             if (player == null) return false;
-            // A player holding 99 coins can't collect more.
-            return player.numberOfCoins != 99;
+            // A player holding maxCoins coins can't collect more.
+            return player.numberOfCoins != player.maxCoins;
         }
 
         protected override void Update()
@@ -50,14 +50,14 @@ namespace Uurnog {
             base.Update();
 
             // A carried coin is used on the very next frame. Carriers that aren't a Player always
-            // take it, and a Player takes it only below 99.
+            // take it, and a Player takes it only below maxCoins.
             if (IsCarried())
             {
 				Player player = GetCarryingHuman() as Player;
 				if (player == null) {
 					Use();
 				}
-				else if (player.numberOfCoins != 99) {
+				else if (player.numberOfCoins != player.maxCoins) {
 					Use();
 				}
 			}
