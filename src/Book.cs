@@ -36,8 +36,8 @@ namespace Uurnog {
         {
             base.OnSpawn();
 
-            // The variation is rounded to an index, so it must fall within the variations array.
-            variation = variations[Mathf.RoundToInt(configuration.variation)];
+            // The variation is an index, so it must fall within the variations array.
+            variation = variations[configuration.variation];
             meshFilter.sharedMesh = variation.sprite;
             
             bookManager = Octopus.GetManager<BookManager>();

@@ -30,7 +30,7 @@ namespace Uurnog {
         protected override void OnSpawn() {
             base.OnSpawn();
 
-            variation = variations[Mathf.RoundToInt(configuration.variation)];
+            variation = variations[configuration.variation];
             meshFilter.sharedMesh = variation.sprite;
             damageEffectColor = variation.color;
 

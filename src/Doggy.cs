@@ -188,7 +188,7 @@ namespace Uurnog {
             }
 
             // Orientation
-            meshFilter.transform.localScale = new Vector3(Mathf.RoundToInt(configuration.direction), 1, 1);
+            meshFilter.transform.localScale = new Vector3(configuration.direction, 1, 1);
 
             // Animation
             int frame = cycleAnimator.GetFrame();

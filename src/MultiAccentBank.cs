@@ -30,7 +30,7 @@ namespace Uurnog
 			/// </summary>
 			public AudioClip GetClip(float accent)
 			{
-				return accents[ Mathf.RoundToInt(Mathf.RoundToInt(accent * (accents.Length - 1))) ];
+				return accents[ Mathf.RoundToInt(accent * (accents.Length - 1)) ];
 			}
 		}
 

@@ -100,7 +100,7 @@ namespace Uurnog
 			meshFilter.sharedMesh		= variation.inactiveMesh;
 
 			// The sign of direction mirrors the mesh horizontally.
-			meshFilter.transform.localScale	= new Vector3 ((float)configuration.direction, 1.0f, 1.0f);
+			meshFilter.transform.localScale	= new Vector3 (configuration.direction, 1.0f, 1.0f);
 
 			balloonParticles.transform.localPosition	= new Vector2 (Random.Range (-size.x, size.x), Random.Range (-size.y, size.y));
 			balloonParticles.transform.localRotation	= Quaternion.Euler (0.0f, 0.0f, Random.Range (0.0f, 360.0f));
@@ -114,7 +114,7 @@ namespace Uurnog
 
 			loopManager					= Octopus.GetManager<LoopManager> ();
 
-			modulationSource			= ((UurnogModulationSource)(Octopus.GetManager<ModulationManager> ().GetSourceByID ("Uurnog")));
+			modulationSource			= (UurnogModulationSource)Octopus.GetManager<ModulationManager> ().GetSourceByID ("Uurnog");
 		}
 
 		public void AddChildModule(UurnogModuleBase module)
@@ -139,7 +139,7 @@ namespace Uurnog
 				return;
 			}
 
-			uurnog						= ((TheUurnog)spawnables [0]);
+			uurnog						= (TheUurnog)spawnables [0];
 
 			uurnogJoint					= gameObject.AddComponent<FixedJoint2D> ();
 			uurnogJoint.connectedBody	= uurnog.rigidbody2D;
@@ -168,7 +168,7 @@ namespace Uurnog
 				{
 					// For example, health 1 of 2 gives 0.5, which with the defaults shakes up to
 					// ±5 degrees.
-					float healthPercentage	= (float)health / (float)startHealth;
+					float healthPercentage	= (float)health / startHealth;
 					float shakeAngle		= healthToShake.Evaluate (healthPercentage) * shakeMultiplier;
 					meshFilter.transform.localEulerAngles	= new Vector3 (0.0f, 0.0f, Random.Range (-shakeAngle, shakeAngle));
 					shakeCountdown			= shakeInterval;
