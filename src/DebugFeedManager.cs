@@ -233,10 +233,9 @@ namespace Uurnog
 			if (!preferences.specialLogs)
 				return;
 
-			Color32 sColor = specialColor;
 			// Color.green gives "#00ff00ff".
-			string sColorFormat = "#" + sColor.r.ToString("x2") + sColor.g.ToString("x2") + sColor.b.ToString("x2") + sColor.a.ToString("x2");
-			Add(new Status("<color=" + sColorFormat + ">" + message + "</color>", timeVisible));
+			string colorFormat = "#" + specialColor.r.ToString("x2") + specialColor.g.ToString("x2") + specialColor.b.ToString("x2") + specialColor.a.ToString("x2");
+			Add(new Status("<color=" + colorFormat + ">" + message + "</color>", timeVisible));
 		}
 
 		private void HandleLog(string logString, string stackTrace, LogType type)
