@@ -479,15 +479,15 @@ namespace Uurnog {
             // the velocity is -15 + 3 = -12.
             Vector2 velocity = (Vector2)transform.right * configuration.direction * bulletSpeed;
 
-            // velocity2 keeps the muzzle velocity before any inherited motion is added.
-            Vector2 velocity2 = velocity;
+            // baseVelocity keeps the muzzle velocity before any inherited motion is added.
+            Vector2 baseVelocity = velocity;
 
             if (IsCarried()) {
                 velocity += GetCarryingHuman().rigidbody2D.velocity * inheritVelocity;
             } else {
                 velocity += rigidbody2D.velocity * inheritVelocity;
             }
-            Bullet.Create(variation.bullet, collider2Ds, GetCarryingHuman(), zone, gunPoint.position, velocity, velocity2, 1f, variation.bulletImmunity ? this : null, offender);
+            Bullet.Create(variation.bullet, collider2Ds, GetCarryingHuman(), zone, gunPoint.position, velocity, baseVelocity, 1f, variation.bulletImmunity ? this : null, offender);
             gunModulationSource.OnShoot();
         }
 
