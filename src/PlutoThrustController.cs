@@ -211,10 +211,10 @@ namespace Uurnog
 			}
 
 			// target to position
-			float targetTorque 	= -targetXApproacher.Evaluate (transform.position.x, rigidbody2D.velocity.x, targetVector.x, 0.0f);
+			float targetAngle 	= -targetXApproacher.Evaluate (transform.position.x, rigidbody2D.velocity.x, targetVector.x, 0.0f);
 
 			// target to angle
-			float torque	= angleCorrector.EvaluateAngular (rigidbody2D.rotation, rigidbody2D.angularVelocity, targetTorque, 0.0f);
+			float torque	= angleCorrector.EvaluateAngular (rigidbody2D.rotation, rigidbody2D.angularVelocity, targetAngle, 0.0f);
 
 			bool failsafeActivated	= false;
 			// With failsafeDot at -0.25, this is true when the craft is tilted more than about 75
