@@ -31,7 +31,7 @@ namespace Uurnog
             public string prefix;
         }
 
-		private GeneralInputManagerBase generalinputmanager;
+		private GeneralInputManagerBase generalInputManager;
 		private SettingsManager settingsManager;
 		private PlayerInputManagerDefault playerInputManager;
 
@@ -85,7 +85,7 @@ namespace Uurnog
                 false
             };
 
-			generalinputmanager = Octopus.GetManager<GeneralInputManagerBase>();
+			generalInputManager = Octopus.GetManager<GeneralInputManagerBase>();
 			settingsManager = Octopus.GetManager<SettingsManager>();
 			playerInputManager = Octopus.GetManager<PlayerInputManagerDefault>();
 
@@ -129,7 +129,7 @@ namespace Uurnog
 
             // Submit, left and right all toggle this row. Returning stops the same press from also
             // being handled below.
-            if ((generalinputmanager.PressedSubmit() || generalinputmanager.PressedLeft() || generalinputmanager.PressedRight()) && c == autoAssign)
+            if ((generalInputManager.PressedSubmit() || generalInputManager.PressedLeft() || generalInputManager.PressedRight()) && c == autoAssign)
             {
                 settingsManager.settings.autoAssignControllers = !settingsManager.settings.autoAssignControllers;
                 RefreshIndicator();
@@ -153,12 +153,12 @@ namespace Uurnog
             if(c == humanInputDevice || c == doggyInputDevice)
             {
                 int delta = 0;
-                if(generalinputmanager.PressedSubmit() || generalinputmanager.PressedRight())
+                if(generalInputManager.PressedSubmit() || generalInputManager.PressedRight())
                 {
                     delta = 1;
                     playMenuRoot.RightBleep();
                 }
-                else if(generalinputmanager.PressedLeft())
+                else if(generalInputManager.PressedLeft())
                 {
                     delta = -1;
                     playMenuRoot.LeftBleep();
@@ -206,34 +206,34 @@ namespace Uurnog
             }
 
             // Customization rows react only to submit. Menu or cancel leaves from any row.
-            if (generalinputmanager.PressedSubmit() && menuItems[cursor] == humanKeyboardCustomization)
+            if (generalInputManager.PressedSubmit() && menuItems[cursor] == humanKeyboardCustomization)
             {
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.HumanKeyboard);
             }
-            else if (generalinputmanager.PressedSubmit() && menuItems[cursor] == doggyKeyboardCustomization)
+            else if (generalInputManager.PressedSubmit() && menuItems[cursor] == doggyKeyboardCustomization)
             {
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.DoggyKeyboard);
             }
-            else if (generalinputmanager.PressedSubmit() && menuItems[cursor] == humanGamepadCustomization)
+            else if (generalInputManager.PressedSubmit() && menuItems[cursor] == humanGamepadCustomization)
             {
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.HumanGamepad);
             }
-            else if (generalinputmanager.PressedSubmit() && menuItems[cursor] == doggyGamepadCustomization)
+            else if (generalInputManager.PressedSubmit() && menuItems[cursor] == doggyGamepadCustomization)
             {
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.DoggyGamepad);
             }
-            else if (generalinputmanager.PressedMenu() || generalinputmanager.PressedCancel())
+            else if (generalInputManager.PressedMenu() || generalInputManager.PressedCancel())
             {
                 // Reset so the page reopens on the first row.
                 cursor = 0;
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.General);
             }
-            else if (generalinputmanager.PressedSubmit() && menuItems[cursor] == back)
+            else if (generalInputManager.PressedSubmit() && menuItems[cursor] == back)
             {
                 cursor = 0;
                 playMenuRoot.ChangeMode(PlayMenuRoot.MenuMode.General);
             }
-            else if (generalinputmanager.PressedUp())
+            else if (generalInputManager.PressedUp())
             {
                 // Skips rows disabled while auto-assign is on.
                 do
@@ -244,7 +244,7 @@ namespace Uurnog
                 RefreshIndicator();
                 playMenuRoot.VerticalBleep();
             }
-            else if (generalinputmanager.PressedDown())
+            else if (generalInputManager.PressedDown())
             {
                 do
                 {
@@ -300,36 +300,36 @@ namespace Uurnog
                             {
                                 str += "  <color=" + ColorTools.Color32ToString(playMenuRoot.parameterColor) + ">";
                                 str += "{localized:";
-                                int cn = cs.controllerSettingMode == ControllerSettingMode.Player ? settingsManager.settings.humanController : settingsManager.settings.doggyController;
+                                int controller = cs.controllerSettingMode == ControllerSettingMode.Player ? settingsManager.settings.humanController : settingsManager.settings.doggyController;
 
-                                if (cn == 0)
+                                if (controller == 0)
                                 {
                                     str += "General/Unassigned";
                                 }
-                                if (cn == 1)
+                                if (controller == 1)
                                 {
                                     str += "In-Game Menu/Keyboard";
                                 }
-                                if (cn >= 2)
+                                if (controller >= 2)
                                 {
                                     str += "In-Game Menu/Gamepad";
                                 }
 
                                 str += "} ";
 
-								if (cn >= 2)
+								if (controller >= 2)
 								{
 									str += "<color=" + ColorTools.Color32ToString(parenthesesColor) + ">(</color>";
 
 									// Gamepads are shown 1-based, so value 2 shows as (1). An
 									// index past the connected count shows as unassigned.
-									if (cn - 2 >= playerInputManager.GetCompatibleJoystickCount())
+									if (controller - 2 >= playerInputManager.GetCompatibleJoystickCount())
 									{
 										str += "{localized:General/Unassigned}";
 									}
 									else
 									{
-										str += (cn - 1);
+										str += (controller - 1);
 									}
 
 									str += "<color=" + ColorTools.Color32ToString(parenthesesColor) + ">)</color>";
